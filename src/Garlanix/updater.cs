@@ -57,6 +57,9 @@ namespace Garlanix
         public event UpdaterEventHandler UpdateEvent;
 
         private DispatcherTimer _updatesPollingTimer;
+        // The dispatcher of the constructing thread. Native callbacks arrive on the update task's
+        // thread, whose own dispatcher never runs.
+        private Dispatcher _dispatcher = Dispatcher.CurrentDispatcher;
         private object _progressUpdateLock = new object();
 
         public Updater()
@@ -114,7 +117,7 @@ namespace Garlanix
 
         private void ProcessProgress(int status, float progress)
         {
-            Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() =>
+            _dispatcher.BeginInvoke(new Action(() =>
             {
                 // Serialises the events raised from timer ticks and from native callbacks.
                 lock (_progressUpdateLock)
