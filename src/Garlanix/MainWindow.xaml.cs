@@ -8,7 +8,8 @@ namespace Garlanix
     public partial class MainWindow : Window
     {
         private Updater _updater;
-        // The Updater repeats its last state every 200 ms, so SUCCESS and ERROR arrive many times.
+        // A timer tick queued before the final status can repeat SUCCESS or ERROR, and the update's
+        // later statuses still follow an ERROR.
         private bool _finished;
 
         public MainWindow()

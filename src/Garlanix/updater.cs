@@ -64,8 +64,8 @@ namespace Garlanix
 
         public Updater()
         {
-            // Polls every 200 ms so progress moves between status callbacks. The timer ticks on
-            // the dispatcher of the thread that constructs the Updater.
+            // Polls every 200 ms so progress moves between status callbacks, until a final status.
+            // The timer ticks on the dispatcher of the thread that constructs the Updater.
             _updatesPollingTimer = new DispatcherTimer();
             _updatesPollingTimer.Tick += new EventHandler(UpdateProgress);
             _updatesPollingTimer.Interval = new TimeSpan(0, 0, 0, 0, 200);
@@ -123,6 +123,12 @@ namespace Garlanix
                 lock (_progressUpdateLock)
                 {
                     UpdaterArgs args;
+
+                    // A final status ends the polling, so its event is not raised again on each tick.
+                    if (status <= 0)
+                    {
+                        _updatesPollingTimer.Stop();
+                    }
 
                     // Check for error
                     if (status < 0)
