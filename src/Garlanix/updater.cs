@@ -91,7 +91,7 @@ namespace Garlanix
         {
             // Starts at stage 1 so that ticks before the first native callback report
             // INITIALIZING.
-            _lastStatus = 1;
+            _lastStatus = (int)DLL_STATE.INITIALIZING;
 
             Task t = new Task(() =>
             {
@@ -143,39 +143,39 @@ namespace Garlanix
                     // Each stage fills its own band of 0–100, with progress taken as 0..1: 1→0–5,
                     // 5→5–10, 2→10–45, 6→45–50, 7→50–90. For example, status 7 at 0.5 gives
                     // 50+20=70. Unlisted codes raise no event but are still logged.
-                    switch (status)
+                    switch ((DLL_STATE)status)
                     {
-                        case 1:
+                        case DLL_STATE.INITIALIZING:
                             args = new UpdaterArgs(UPDATE_STATE.INITIALIZING, (int)(progress * 5), Strings.Get(STRING.INSTALLER_STEP_INITIALIZE));
                             UpdateEvent(this, args);
                             break;
-                        case 5:
+                        case DLL_STATE.STOPPING_PROCESSES:
                             args = new UpdaterArgs(UPDATE_STATE.STOPPING_PROCESSES, 5 + (int)(progress * 5), Strings.Get(STRING.UPDATER_STEP_STOP_PROCESSES));
                             UpdateEvent(this, args);
                             break;
-                        case 2:
+                        case DLL_STATE.UNINSTALLING_SOFTWARE:
                             args = new UpdaterArgs(UPDATE_STATE.REMOVING_CURRENT_INSTALLATION, 10 + (int)(progress * 35), Strings.Get(STRING.UPDATER_STEP_REMOVING_CURRENT_INSTALLATION));
                             UpdateEvent(this, args);
                             break;
-                        case 6:
+                        case DLL_STATE.PROMOTE_NEW_BUILD:
                             args = new UpdaterArgs(UPDATE_STATE.PROMOTE_NEW_BUILD, 45 + (int)(progress * 5), Strings.Get(STRING.UPDATER_STEP_PROMOTE_BUILD));
                             UpdateEvent(this, args);
                             break;
-                        case 7:
+                        case DLL_STATE.INSTALL_NEW_VERSION:
                             args = new UpdaterArgs(UPDATE_STATE.COPYING_NEW_INSTALLATION, 50 + (int)(progress * 40), Strings.Get(STRING.UPDATER_STEP_INSTALL_NEW_VERSION));
                             UpdateEvent(this, args);
                             break;
-                        case 0:
+                        case DLL_STATE.SUCCESS:
                             args = new UpdaterArgs(UPDATE_STATE.SUCCESS, 100.0f, "");
                             UpdateEvent(this, args);
                             break;
 
-                        case -6:
+                        case DLL_STATE.DEPOT_INSTALLATION_FAILURE:
                             args = new UpdaterArgs(UPDATE_STATE.DEPOT_INSTALLATION_FAILURE, 100.0f, "");
                             UpdateEvent(this, args);
                             break;
 
-                        case -7:
+                        case DLL_STATE.COULD_NOT_LOAD_INSTALL:
                             args = new UpdaterArgs(UPDATE_STATE.COULD_NOT_LOAD_INSTALLATION, 100.0f, "");
                             UpdateEvent(this, args);
                             break;
