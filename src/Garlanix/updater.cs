@@ -26,7 +26,7 @@ namespace Garlanix
         private UpdateCallback _callback;
 
         public delegate void set_update_status_callbackDelegate([MarshalAs(UnmanagedType.FunctionPtr)] UpdateCallback callback);
-        public static set_update_status_callbackDelegate set_status_callbackDelegate;
+        public static set_update_status_callbackDelegate set_update_status_callback;
 
         public delegate float get_update_progressDelegate();
         public static get_update_progressDelegate get_update_progress;
@@ -41,7 +41,7 @@ namespace Garlanix
             {
                 uninstall = Core.GetDLLFunction<uninstallDelegate>("garlanix_installer_shared.dll", "uninstall");
                 update = Core.GetDLLFunction<updateDelegate>("garlanix_installer_shared.dll", "update");
-                set_status_callbackDelegate = Core.GetDLLFunction<set_update_status_callbackDelegate>("garlanix_installer_shared.dll", "set_status_callback");
+                set_update_status_callback = Core.GetDLLFunction<set_update_status_callbackDelegate>("garlanix_installer_shared.dll", "set_status_callback");
                 get_update_progress = Core.GetDLLFunction<get_update_progressDelegate>("garlanix_installer_shared.dll", "get_progress");
             }
             catch (Exception ex)
@@ -83,7 +83,7 @@ namespace Garlanix
 
             // Registers the callback during construction, so the native export must already be
             // resolved.
-            set_status_callbackDelegate(_callback);
+            set_update_status_callback(_callback);
         }
 
         private int _lastStatus;

@@ -53,7 +53,7 @@ namespace Garlanix.Tests
             Settings(install, update);
             var statuses = new List<int>();
             Updater.UpdateCallback callback = statuses.Add;
-            Updater.set_status_callbackDelegate(callback);
+            Updater.set_update_status_callback(callback);
 
             Assert.True(Updater.uninstall());
             Assert.True(Updater.update());
@@ -70,7 +70,7 @@ namespace Garlanix.Tests
             Settings(Folder(), NewPath());
             var statuses = new List<int>();
             Updater.UpdateCallback callback = statuses.Add;
-            Updater.set_status_callbackDelegate(callback);
+            Updater.set_update_status_callback(callback);
 
             Assert.False(Updater.update());
             Assert.Equal((int)DLL_STATE.COULD_NOT_LOAD_INSTALL, statuses.Last());
