@@ -78,7 +78,6 @@ namespace Garlanix
                 this._lastStatus = status;
                 
                 ProcessProgress(status, get_update_progress());
-                return;
             });
 
             // Registers the callback during construction, so the native export must already be
@@ -182,7 +181,6 @@ namespace Garlanix
                     }
 
                     Utils.Log(string.Format("Updater progress: Status: {0} / Progress: {1}", status, progress));
-                    return;
                 }
             }));
         }
